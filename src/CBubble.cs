@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace game
+{
+    public class CBubble : MonoBehaviour
+    {
+        public GameObject bubble;
+
+        public void HideBubble()
+        {
+            bubble.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace game
+{
+    /// <summary>
+    /// The level's tutorial hints; the level hides them when it ends.
+    /// </summary>
+    public class CTutorialControl : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using game;
+
+namespace Interactable
+{
+    [Serializable]
+    public class Income
+    {
+        public ResourceList Resources = new ResourceList();
+    }
+}
