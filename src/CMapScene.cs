@@ -45,7 +45,7 @@ namespace game
         {
             // These hold the level the map scrolls to for the standard, extra and collection maps.
             // They start at the last level of each.
-            lastLevels = new int[3] { debug_levels_count, extra_levels_count, collections_levels_count };
+            lastLevels = new int[3] { debug_levels_count, 100 + extra_levels_count, 1000 + collections_levels_count };
             Move = GameObject.Find("Move").GetComponent<RectTransform>();
         }
 

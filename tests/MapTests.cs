@@ -95,6 +95,9 @@ namespace tests
       Assert.NotNull(Find("CE"));
       Do("click ce_close", "click play", "wait 1.5");
       Assert.Equal(("level_1001", 1001), (Scene, GameController.CurrentLevelNumber));
+      Map((1001, 1), (1002, 1));
+      Do("click play", "wait 1.5");
+      Assert.Equal("level_1002", Scene);
     }
 
     [Fact]
