@@ -12,7 +12,6 @@ namespace UnityEngine
     public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
     public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
     public static Vector2 operator /(Vector2 v, float d) => new Vector2(v.x / d, v.y / d);
-    public override string ToString() => $"({x}, {y})";
   }
 
   public struct Vector3
@@ -25,7 +24,6 @@ namespace UnityEngine
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public override string ToString() => $"({x}, {y}, {z})";
   }
 
   public struct Color
