@@ -30,6 +30,22 @@ namespace tests
       Do("wait 8");
     }
 
+    // A level through the loading screen: its start panel shows; Play closes it and its dialog.
+    public static void Open(string scene)
+    {
+      ToMenu();
+      game.SceneManager.Instance.MoveToScene(scene);
+      Do("wait 1.5");
+    }
+
+    public static void Play(string scene = "level_1")
+    {
+      Open(scene);
+      Do("click start_close");
+      while (Find("next")) Do("click next");
+      Do("wait 0.1");
+    }
+
     public static void Do(params string[] commands)
     {
       foreach (var command in commands) Player.Command(command);

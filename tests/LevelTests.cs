@@ -18,21 +18,6 @@ namespace tests
 
     public LevelTests() => Fresh();
 
-    static void Open(string scene)
-    {
-      ToMenu();
-      game.SceneManager.Instance.MoveToScene(scene);
-      Do("wait 1.5");
-    }
-
-    static void Play(string scene = "level_1")
-    {
-      Open(scene);
-      Do("click start_close");
-      while (Find("next")) Do("click next");
-      Do("wait 0.1");
-    }
-
     [Fact]
     public void LevelStartsFrozenWithItsStartPanelThenTheDialog()
     {

@@ -14,14 +14,6 @@ namespace tests
 
     public TimingTests() => Fresh();
 
-    static void Play(string scene)
-    {
-      ToMenu();
-      game.SceneManager.Instance.MoveToScene(scene);
-      Do("wait 1.5", "click start_close");
-      while (Find("next")) Do("click next");
-    }
-
     static void Finish(float seconds)
     {
       Do("wait " + seconds, "click farm", "click sawmill", "click sawmill", "click house", "click rocks", "click next", "wait 11");
@@ -30,9 +22,8 @@ namespace tests
     [Fact]
     public void MedalTimersDrainGoldThenSilverThenBronze()
     {
-      ToMenu();
-      game.SceneManager.Instance.MoveToScene("level_1");
-      Do("wait 1.5", "wait 5");
+      Open("level_1");
+      Do("wait 5");
       Assert.Equal(0, Object.FindObjectOfType<CLevelTiming>().game_main_timer);
       Do("click start_close", "click next", "click next", "wait 29.8");
       Assert.Equal(3, timing.medal);
