@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -11,6 +12,19 @@ namespace game
         {
             yield return new WaitForSeconds(seconds);
             action();
+        }
+
+        /// <summary>
+        /// The "key=value" lines of a text file; none when there is no file.
+        /// </summary>
+        public static Dictionary<string, string> ReadKeyValues(string path)
+        {
+            var values = new Dictionary<string, string>();
+            if (File.Exists(path))
+                foreach (var line in File.ReadAllLines(path))
+                    if (line.Contains('='))
+                        values[line.Remove(line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1);
+            return values;
         }
 
         /// <summary>

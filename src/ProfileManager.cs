@@ -20,12 +20,7 @@ namespace game
             get
             {
                 if (properties == null)
-                {
-                    properties = new Dictionary<string, string>();
-                    if (File.Exists(ProfilePath))
-                        foreach (var line in File.ReadAllLines(ProfilePath).Where(l => l.Contains('=')))
-                            properties[line.Remove(line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1);
-                }
+                    properties = CommonIncludes.ReadKeyValues(ProfilePath);
                 return properties;
             }
         }

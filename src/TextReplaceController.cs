@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +11,7 @@ namespace game
     /// </summary>
     public class TextReplaceController : MonoBehaviour
     {
-        private static readonly Dictionary<string, string> texts = new Dictionary<string, string>();
+        private static Dictionary<string, string> texts = new Dictionary<string, string>();
 
         private static TextReplaceController instance;
 
@@ -29,11 +29,8 @@ namespace game
             }
             instance = this;
             DontDestroyOnLoad(gameObject);
-            var path = Application.streamingAssetsPath + "/Texts.txt";
-            if (File.Exists(path))
-                foreach (var line in File.ReadAllLines(path))
-                    if (line.Contains('='))
-                        texts[line.Remove(line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1).Replace("\\n", "\n");
+            texts = CommonIncludes.ReadKeyValues(Application.streamingAssetsPath + "/Texts.txt")
+                .ToDictionary(t => t.Key, t => t.Value.Replace("\\n", "\n"));
         }
 
         private static string GetText(string key)
