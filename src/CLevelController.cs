@@ -159,6 +159,7 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
     // Range(0, 7) yields 0..6, so the amount is always a multiple of 5 from 20 to 50.
     var random = UnityEngine.Random.Range(0, 7) * 5 + 20; //random from 20 25 30 35 40 45 50
     playersResources.AddResource(resSprite, random);
+    UpdateResourceStrings();
 
     var income = Instantiate(IncomeTextPrefrab);
     income.transform.SetParent(incomParent);

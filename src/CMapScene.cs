@@ -99,9 +99,9 @@ namespace game
             InstantiateButtons(ExtraLevels, extra_levels_count, 100, isCheats, extraSprites);
 
             int beerCount = 0;
-            for (int i = 1; i < extraLevelActivators.Length; i++)
+            for (int i = 1; i <= extra_levels_count; i++)
             {
-                if (ProfileManager.GetProperty("level" + extraLevelActivators[i] + "_medal") > 0)
+                if (ProfileManager.GetProperty("level" + (100 + i) + "_medal") > 0)
                 {
                     beerCount += 1;
                 }

@@ -100,6 +100,7 @@ namespace tests
       var amount = int.Parse(Find("incomes").GetComponentsInChildren<Text>().Last().text);
       Assert.True(amount >= 20 && amount <= 50 && amount % 5 == 0);
       Assert.Equal(total + amount, ResourceList.BaseResources.Sum(level.GetInventoryObjectCount));
+      Assert.Equal(total + amount, level.resource_text.Sum(t => int.Parse(t.text)));
     }
 
     [Fact]

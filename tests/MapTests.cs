@@ -79,7 +79,7 @@ namespace tests
       Map();
       Assert.Equal(2, ProfileManager.GetProperty("ach_stars_progress"));
       Assert.Equal(2, ProfileManager.GetProperty("ach_stars"));
-      Assert.Equal(2, ProfileManager.GetProperty("ach_beer_progress"));
+      Assert.Equal(1, ProfileManager.GetProperty("ach_beer_progress"));
     }
 
     [Fact]
