@@ -394,13 +394,13 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
     StartCoroutine(CommonIncludes.DoAfterSeconds(0.1f, () => StartObjects(FinishObj)));
 }
 
-  private void StartObjects(InteractableObject[] FinishPos)
+  private void StartObjects(InteractableObject[] FinishObj)
   {
     // Only the first finish object is checked; when it needs no workers, every hero currently
     // present is assigned to it.
-    if (FinishPos[0].CurrentState.RequiredWorkers.Count <= 0)
-      FillEmptyFinish(FinishPos[0]);
-    foreach(var obj in FinishPos)
+    if (FinishObj[0].CurrentState.RequiredWorkers.Count <= 0)
+      FillEmptyFinish(FinishObj[0]);
+    foreach(var obj in FinishObj)
     {
       obj.HandleInteraction();
       obj.transform.Find("marker_V(Clone)").GetComponent<SpriteRenderer>().enabled = false;
@@ -443,9 +443,9 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
         {
 	  // With isAlarm set, every object whose current income produces the first missing resource
 	  // gets alarmed, and then the method returns.
-	  var raggedObjects = LevelObjectsList.FindAll(o => o.CurrentState != null && o.CurrentState.Incom.Resources.ContainsKey(key));
+	  var producingObjects = LevelObjectsList.FindAll(o => o.CurrentState != null && o.CurrentState.Incom.Resources.ContainsKey(key));
 
-	  foreach (var o in raggedObjects)
+	  foreach (var o in producingObjects)
             o.StartAlarm();
         }
         return false;

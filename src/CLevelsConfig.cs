@@ -44,10 +44,10 @@ namespace game
       // index 5; 350 gives list 2, index 50.
       var type = Mathf.Min(level / 100, 2);
       var index = level % 100;
-      return GetElementByIndex(GetGoldTImeList(type, difficulty), index);
+      return GetElementByIndex(GetGoldTimeList(type, difficulty), index);
     }
 
-    private List<float> GetGoldTImeList(int type, DIFFICULTY_NAMES difficulty)
+    private List<float> GetGoldTimeList(int type, DIFFICULTY_NAMES difficulty)
     {
       return GoldTimeLists[(int)difficulty, type];
     }

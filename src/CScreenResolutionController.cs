@@ -17,7 +17,7 @@ namespace game
     Resolution lowResolution;
     bool isFailWindowed = false;
 
-    bool isIntance = false;
+    bool isInitialized = false;
     private void Awake()
     {
       if (Instance == null) //если такогго объекта не существует
@@ -131,7 +131,7 @@ namespace game
 	  SetWindowMode();
 
       // LateUpdate stays idle until the size checks above have finished.
-      isIntance = true;
+      isInitialized = true;
     }
 
     void OnDestroy()
@@ -154,7 +154,7 @@ namespace game
 
     void LateUpdate()
     {
-      if (!isIntance)
+      if (!isInitialized)
         return;
       // An outside fullscreen toggle (for example Alt+Enter) is mirrored here: the choice is saved
       // and the computed resolution applied.
