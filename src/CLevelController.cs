@@ -86,7 +86,6 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
   {
     objectivesController = gameObject.GetComponentInChildren<CObjectivesController>();
     CUnitController.LevelStart();
-    var difficulty = ProfileManager.CurrentProfileDifficulty;
     
     // The start resources are added before the object scan and before the time freeze; AddResource
     // calls UpdateResourceStrings, which needs resource_text to have one entry per base resource.
@@ -142,7 +141,6 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
     var income = Instantiate(IncomeTextPrefrab);
     income.transform.SetParent(incomParent);
     StartCoroutine(income.show(text, resSprite, pos));
-    return;
   }
 
   public void AddRandomRes(Vector3 pos)
@@ -329,10 +327,10 @@ public class CLevelController : MonoBehaviour, ISerializationCallbackReceiver {
     if (_sprite == null) {
       return 0;
     }
-    if (!this.playersResources.ContainsKey(_sprite)) {
+    if (!playersResources.ContainsKey(_sprite)) {
       return 0;
     }
-    return this.playersResources[_sprite];
+    return playersResources[_sprite];
   }
 
   public bool IsUIPanelVisible()

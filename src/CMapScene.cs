@@ -115,7 +115,7 @@ namespace game
                 ProfileManager.SetProperty("ach_beer", beerCount);
             }
 
-            Move.position = new Vector3(0, 0, 0);
+            Move.position = Vector3.zero;
 
             // The map is centred on the next level to play, or on the last level when all are
             // done.
@@ -143,7 +143,7 @@ namespace game
                 var beatle = GameObject.Find("collection_bubble");
                 if(beatle != null)
                 {
-                    beatle.gameObject.SetActive(false);
+                    beatle.SetActive(false);
                 }
             }
 
@@ -207,10 +207,9 @@ namespace game
                 Debug.Log(i);
                 var road_ob = road.Find(string.Format("Road ({0})", i));
                 Debug.Log(road_ob);
-                GameObject roadGameObject = road_ob ? road_ob.gameObject : null;
-                if (roadGameObject != null)
+                if (road_ob)
                 {
-                    roadGameObject.SetActive(medals > 0);
+                    road_ob.gameObject.SetActive(medals > 0);
                 }
 
                 for (int k = 0, n = Mathf.Min(3, child.transform.childCount); k < n; k++)
@@ -334,7 +333,7 @@ namespace game
 
         public void HideGoldStarBubble()
         {
-            GameObject.Find("gold_star_buble").gameObject.SetActive(false);
+            GameObject.Find("gold_star_buble").SetActive(false);
         }
 
         public void PlayLastLevel()

@@ -72,7 +72,7 @@ namespace game
         TextReplaceController.SetPanelParametr(WarningPanel);
         return;
       }
-      WarningPanel.gameObject.SetActive(true);
+      WarningPanel.SetActive(true);
     }
 
     IEnumerator CheckWindowHeght(bool FS)
